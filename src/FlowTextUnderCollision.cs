@@ -2,8 +2,10 @@ using Weltavex;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
-using WTimerManager;
+using TimerManager = Weltavex.WTimerManager;
 using DG.Tweening;
+using GameDataEditor;
+using I2.Loc;
 
 namespace Weltavex
 {
@@ -30,6 +32,7 @@ namespace Weltavex
         private float _stayDuration;
         private ParticleSystem _instance;
         private Color _color = Color.white;
+        private string _pieceKey;
 
         #endregion
         #region Public Method
@@ -39,10 +42,31 @@ namespace Weltavex
             _TMPRO.text = text;
         }
 
+        /// <summary>
+        /// Shows the piece's summary in the current language and remembers its key, so passing
+        /// the text in a round can unlock the piece.
+        /// </summary>
+        public void ChangeWords(GDEPieceData data)
+        {
+            _pieceKey = data == null ? null : data.Key;
+            if (data == null) return;
+            switch (LocalizationManager.CurrentLanguageCode)
+            {
+                case "zh-CN": ChangeWords(data.ChineseSummary); break;
+                case "zh-TW": ChangeWords(data.TraditionalSummary); break;
+                case "pt-BR": ChangeWords(data.ptBRSummary); break;
+                case "ru": ChangeWords(data.ruSummary); break;
+                case "uk": ChangeWords(data.ukSummary); break;
+                case "ar": ChangeWords(LocalizationManager.ApplyRTLfix(data.AbSummary)); break;
+                case "hu": ChangeWords(data.HuSummary); break;
+                default: ChangeWords(data.EnglishSummary); break;
+            }
+        }
+
         #endregion
         #region Private Method
 
-        private void Flow(TimerManager.WSimpleBundle bundle)
+        private void Flow(WSimpleBundle bundle)
         {
             // Runs only when the text faces roughly the same way as the plane, since _dot is the
             // absolute quaternion dot product.
@@ -66,7 +90,7 @@ namespace Weltavex
             }
         }
 
-        private void UpdateText(TimerManager.WSimpleBundle bundle)
+        private void UpdateText(WSimpleBundle bundle)
         {
             _TMPRO.text = _TMPRO.text.Remove(_TMPRO.text.Length - 1, 1);
         }
@@ -109,6 +133,13 @@ namespace Weltavex
                     {
                         _stayFlag = true;
                         _stayTS = Time.time;
+                        // Only Normal and Immersion rounds hand out locked pieces; Zen and About
+                        // texts never unlock.
+                        if (_pieceKey != null && GameManager.CurrStatus == GameManager.GameStatusEnum.Gaming
+                            && (GameManager.CurrGameType == GameManager.GameTypeEnum.Normal || GameManager.CurrGameType == GameManager.GameTypeEnum.Immersion))
+                        {
+                            PiecesManager.UnlockPiece(_pieceKey, false);
+                        }
                         if (flowFlag)
                         {
                             _stayDuration = 5f;

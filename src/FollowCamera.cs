@@ -14,6 +14,7 @@ public class FollowCamera : MonoBehaviour {
 	public float posZLerp = 0.3f;
 	public float posXYLerp = 0.5f;
 	public float rotLerp = 0.3f;
+	public float shakeStrength = 0.3f;
 	private Vector3 _tempPos;
 
 	public static float CameraZ;
@@ -27,6 +28,7 @@ public class FollowCamera : MonoBehaviour {
 			transform.parent = null;
 			transform.position = Vector3.zero;
 			transform.rotation = Quaternion.identity;
+			ShakeEndCallback();
 			break;
 		case GameManager.GameStatusEnum.Gaming:
 			break;
@@ -38,6 +40,7 @@ public class FollowCamera : MonoBehaviour {
 			// SetUpdate(true) lets the rotation run on unscaled time, so it still finishes if the
 			// time scale is zero.
 			transform.DOLocalRotate(Vector3.zero,1.5f).SetUpdate(true);
+			Shake(shakeStrength);
 			break;
 		default:
 			break;

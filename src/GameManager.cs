@@ -22,6 +22,7 @@ public enum ThemeEnum{
 	Tunnel,
 	DeepSea,
 	Immersion,
+	Watch,
 	/// <summary>
 	/// Null and EX are pinned to 7 and 8, so ++ and -- on the theme only make sense between Void,
 	/// Tunnel and DeepSea.

@@ -3,9 +3,9 @@ using I2.Loc;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using WTouchManager;
 using DG.Tweening;
-using WTimerManager;
+using TimerManager = Weltavex.WTimerManager;
+using Timer = Weltavex.WTimerManager.Timer;
 
 namespace Weltavex
 {
@@ -73,9 +73,9 @@ namespace Weltavex
             _currIndex = 0;
         }
 
-        private void HideText(TimerManager.WSimpleBundle bundle)
+        private void HideText(WSimpleBundle bundle)
         {
-            hintText.DOFade(0, 0.3f).OnComplete(RefreshText);
+            hintText.DOFade(0, 0.3f).SetUpdate(true).OnComplete(RefreshText);
         }
 
         private void OpenComplete()
@@ -90,18 +90,19 @@ namespace Weltavex
 
         private void RefreshText()
         {
-            // After the last key nothing more is shown, and the panel never closes by itself.
+            // After the last key the panel closes, which unpauses the game.
             if (_currData.guideStrKey != null && _currData.guideStrKey.Length > 0 && _currData.guideStrKey.Length > _currIndex)
             {
                 hintText.text =ScriptLocalizationHelper.Get(_currData.guideStrKey[_currIndex]);
-                hintText.DOFade(1, 0.3f);
+                hintText.DOFade(1, 0.3f).SetUpdate(true);
                 float f = _currData.guideStrDuration[_currIndex];
                 if (_currIndex > 0) f -= _currData.guideStrDuration[_currIndex - 1];
                 // HideText fades the hint out and then calls RefreshText again, which chains
-                // through all the hints.
-                TimerManager.AddTimer(f, HideText);
+                // through all the hints. Unscaled, since the open panel pauses the game.
+                _timer = TimerManager.AddTimer(f, HideText, this, true);
                 _currIndex++;
             }
+            else PlayComplete();
         }
 
         #endregion

@@ -403,6 +403,7 @@ namespace Weltavex {
 		}
 
 		private static void Init() {
+			_AndroidJC = new AndroidJavaClass("com.weltavex.fly.KPlatform");
 			AndroidNativeSettings.Instance.base64EncodedPublicKey = "GOOGLE_PLAY_LICENSE_PUBLIC_KEY";
 
 			#region iapandgpgs

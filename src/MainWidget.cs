@@ -7,7 +7,7 @@ namespace Weltavex
 {
     /// <summary>
     /// Main menu panel. Fades with its CanvasGroup, and every navigation button here only acts
-    /// while GameManager.CurrStatus is Null, so menus can't open mid-game.
+    /// while GameManager.CurrStatus is Idle, so menus can't open mid-game.
     /// </summary>
     public class MainWidget : MonoBehaviour
     {
@@ -59,7 +59,7 @@ namespace Weltavex
         {
             // Ignored unless no game is running. The same guard is used by postcard, settings,
             // skin, zen and start.
-            if (GameManager.CurrStatus == GameManager.StatusEnum.Null)
+            if (GameManager.CurrStatus == GameManager.GameStatusEnum.Idle)
             {
                 UIManager.CurrWidget = UIManager.WidgetEnum.music;
                 MusicWidget.Instance.Open();
@@ -175,7 +175,7 @@ namespace Weltavex
 
             else
             {
-                KPlatformNew.Login();
+                KPlatformNew.Login(null);
             }
         }
 
@@ -188,7 +188,7 @@ namespace Weltavex
 
         private void PostcardBtnClicked()
         {
-            if (GameManager.CurrStatus == GameManager.StatusEnum.Null)
+            if (GameManager.CurrStatus == GameManager.GameStatusEnum.Idle)
             {
                 UIManager.CurrWidget = UIManager.WidgetEnum.postcard;
                 BookWidget.Instance.Open();
@@ -203,7 +203,7 @@ namespace Weltavex
 
         private void SettingsClicked()
         {
-            if (GameManager.CurrStatus == GameManager.StatusEnum.Null)
+            if (GameManager.CurrStatus == GameManager.GameStatusEnum.Idle)
             {
                 UIManager.CurrWidget = UIManager.WidgetEnum.setting;
                 SettingWidget.Instance.Open();
@@ -213,7 +213,7 @@ namespace Weltavex
 
         private void SkinClicked()
         {
-            if (GameManager.CurrStatus == GameManager.StatusEnum.Null)
+            if (GameManager.CurrStatus == GameManager.GameStatusEnum.Idle)
             {
                 UIManager.CurrWidget = UIManager.WidgetEnum.skin;
                 SkinManager.Open();
@@ -223,7 +223,7 @@ namespace Weltavex
 
         private void StartClicked()
         {
-            if (GameManager.CurrStatus == GameManager.StatusEnum.Null)
+            if (GameManager.CurrStatus == GameManager.GameStatusEnum.Idle)
             {
                 _startBtnAnim.Play("Click");
                 GameManager.Game(GameManager.GameTypeEnum.Normal);
@@ -284,7 +284,7 @@ namespace Weltavex
 
         private void ZenClicked()
         {
-            if (GameManager.CurrStatus == GameManager.StatusEnum.Null)
+            if (GameManager.CurrStatus == GameManager.GameStatusEnum.Idle)
             {
                 UIManager.CurrWidget = UIManager.WidgetEnum.zen;
                 ZenWidget.Instance.Open();
@@ -338,6 +338,7 @@ namespace Weltavex
             _zenBtnFlashData = PlayerPrefs.GetInt("ZenBtnFlashData", 0) == 1;
 
             skinButton.onClick.AddListener(SkinClicked);
+            exceptionBtn.onClick.AddListener(ExceptionClicked);
 
             googleIconBg.SetActive(true);
             // These fixed positions override the prefab layout for the zen, immersion, settings

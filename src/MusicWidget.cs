@@ -322,7 +322,7 @@ namespace Weltavex
 					_itemList[i].go.SetActive(unlock);
 				}
 
-				var cg = _itemList[i].go.GetComponentInChildren<CanvasGroup>();
+				var cg = _itemList[i].go.GetComponentInChildren<CanvasGroup>(true);
 				cg.interactable = unlock;  // 是否可交互
 				_itemList[i].itemList[0].border.SetActive(unlock);
 				_itemList[i].itemList[1].border.SetActive(unlock);

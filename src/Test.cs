@@ -1,10 +1,8 @@
 using Weltavex;
 using UnityEngine;
 using UnityEngine.UI;
-using WTimerManager;
 using VacuumShaders.CurvedWorld;
 using System;
-using WTouchManager;
 
 namespace Weltavex
 {

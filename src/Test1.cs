@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using Weltavex;
 using UnityEngine.EventSystems;
 using System;
-using WTouchManager;
 using System.Collections.Generic;
 using I2.Loc;
 

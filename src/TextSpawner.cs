@@ -9,11 +9,11 @@ namespace Weltavex {
     /// </summary>
     public class TextSpawner : MonoBehaviour {
 
-        public FlowText prefab;
+        public FlowTextUnderCollision prefab;
         public float spawnZDistanceForAbout = 100f;
         public float aboutEndDelay = 12f;
 
-        List<FlowText> _spawnList = new List<FlowText>();
+        List<FlowTextUnderCollision> _spawnList = new List<FlowTextUnderCollision>();
         float _planeZ;
         float _aboutSpawnZIndex;
         int _aboutPieceIndex;
@@ -42,7 +42,7 @@ namespace Weltavex {
         }
 
         void SpawnTextInner(float z, bool init = true) {
-            FlowText obj = KPool.Spawn(prefab, new Vector3(0, 0, z), Quaternion.identity);
+            FlowTextUnderCollision obj = KPool.Spawn(prefab, new Vector3(0, 0, z), Quaternion.identity);
             if (init) TextInit(obj);
             _spawnList.Add(obj);
         }
@@ -129,7 +129,7 @@ namespace Weltavex {
             _aboutPieceIndex = 0;
         }
 
-        void TextInit(FlowText text) {
+        void TextInit(FlowTextUnderCollision text) {
             GDEPieceData data = null;
             switch (GameManager.CurrGameType) {
                 case GameManager.GameTypeEnum.Normal:

@@ -1,9 +1,9 @@
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;
-using WTimerManager;
+using TimerManager = Weltavex.WTimerManager;
+using Timer = Weltavex.WTimerManager.Timer;
 using DG.Tweening;
-using WTouchManager;
 using System;
 using VacuumShaders.CurvedWorld;
 using Weltavex;
@@ -213,7 +213,7 @@ namespace Weltavex
             AnalyticsManager.Purchase(code);
         }
 
-        private void BuyFadeCB(TimerManager.WSimpleBundle bundle)
+        private void BuyFadeCB(WSimpleBundle bundle)
         {
             //做解锁表现
             _cg.blocksRaycasts = true;
@@ -271,7 +271,7 @@ namespace Weltavex
             if (_hintTimer != null) TimerManager.RemoveTimer(ref _hintTimer);
         }
 
-        private void HintHideDelay(TimerManager.WSimpleBundle bundle)
+        private void HintHideDelay(WSimpleBundle bundle)
         {
             HintHide();
         }
