@@ -74,7 +74,7 @@ namespace Host
             list.Add(new GPAchievement("ACHIEVEMENT_ID_VOID", "Void", GPAchievementType.TYPE_INCREMENTAL, PieceCount(0), GPAchievementState.STATE_REVEALED));
             list.Add(new GPAchievement("ACHIEVEMENT_ID_TUNNEL", "Tunnel", GPAchievementType.TYPE_INCREMENTAL, PieceCount(1), GPAchievementState.STATE_REVEALED));
             list.Add(new GPAchievement("ACHIEVEMENT_ID_DEEPSEA", "Deep Sea", GPAchievementType.TYPE_INCREMENTAL, PieceCount(2), GPAchievementState.STATE_REVEALED));
-            list.Add(new GPAchievement("ACHIEVEMENT_ID_PEACE", "Peace", GPAchievementType.TYPE_STANDARD, 0, GPAchievementState.STATE_REVEALED));
+            list.Add(new GPAchievement("ACHIEVEMENT_ID_PEACE", "Peace", GPAchievementType.TYPE_STANDARD, 0, GPAchievementState.STATE_HIDDEN));
             list.Add(new GPAchievement("ACHIEVEMENT_ID_CURTAIN", "Curtain", GPAchievementType.TYPE_STANDARD, 0, GPAchievementState.STATE_HIDDEN));
         }
 

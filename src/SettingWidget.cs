@@ -174,7 +174,7 @@ namespace Weltavex
             performanceToggle.GetComponentInChildren<Text>().fontSize = size1;
 
             colorSettingButton.GetComponentInChildren<Text>().fontSize = size2;
-            restoreButton.GetComponentInChildren<Text>().fontSize = size2;
+            restoreButton.GetComponentInChildren<Text>(true).fontSize = size2;
 
             // The color settings panel gets only the first size.
             ColorSettingWidget.Instance.ChangeFontSize(size1);
