@@ -255,8 +255,9 @@ namespace Host
             shield.onClick.AddListener(ui.ZenShieldClicked);
             z.buyMask = Mask("BuyMask", w, -200, -250);
             z.videoMask = Mask("VideoMask", w, 200, -250);
-            z.WXMask = Mask("WXMask", w, -200, -380);
-            z.ZFBMask = Mask("ZFBMask", w, 200, -380);
+            // The scene shows the WeChat and Alipay buttons until the widget first closes them.
+            z.WXMask = Mask("WXMask", w, -200, -380, "WeChat Pay");
+            z.ZFBMask = Mask("ZFBMask", w, 200, -380, "Alipay");
             z.pointParent = UI("Points", w, 0, 100, 400, 400);
             z.hintButton = Btn("HintButton", w, null, 800, 400, 80, 80);
             z.hintBg = UI("HintBg", w, 0, 76, 800, 200);
@@ -275,11 +276,11 @@ namespace Host
         /// A purchase mask (RectTransform + CanvasGroup, faded out) with a Button holding a Text.
         /// It stays active until the widget's Start has found its button.
         /// </summary>
-        static RectTransform Mask(string name, Transform parent, float x, float y)
+        static RectTransform Mask(string name, Transform parent, float x, float y, string shownLabel = null)
         {
             RectTransform m = UI(name, parent, x, y, 320, 200);
-            Group(m, false);
-            Btn("Button", m, "", 0, 0, 300, 100);
+            Group(m, shownLabel != null);
+            Btn("Button", m, shownLabel ?? "", 0, 0, 300, 100);
             return m;
         }
 
@@ -337,6 +338,8 @@ namespace Host
             RectTransform pause = UI("PausePanel", gw, 0, 0, 1920, 1080, typeof(Image));
             game.pausePanel = Group(pause, false);
             game.resumeBtn = Btn("Resume", pause, "Resume", 0, 0, 300, 120);
+            game.endBtn = Btn("End", pause, "End", 0, -160, 300, 120);
+            game.pauseBtn = Btn("Pause", gw, "II", 880, 480, 100, 100);
 
             RectTransform h = UI("HintWidget", root, 0, 0, 1920, 1080);
             Group(h, false);

@@ -7,13 +7,16 @@ namespace Weltavex
     /// <summary>
     /// In-round screen. In a touch-guide round it opens the guide and turns the two-finger touch
     /// into GuideInput, which the plane reads then instead of InputManager; while the game is
-    /// paused it shows the pause panel whose button resumes.
+    /// paused it shows the pause panel whose buttons resume or end the round (a Zen round has no
+    /// other end).
     /// </summary>
     public class GameWidget : MonoBehaviour
     {
         #region variable
         public CanvasGroup pausePanel;
         public Button resumeBtn;
+        public Button pauseBtn;
+        public Button endBtn;
 
         private CanvasGroup _cg;
         /// <summary>
@@ -88,6 +91,18 @@ namespace Weltavex
             GameManager.Pause = false;
             AudioManager.PlayButtonTurn(true);
         }
+
+        private void PauseClicked()
+        {
+            GameManager.Pause = true;
+            AudioManager.PlayButtonTurn(true);
+        }
+
+        private void EndClicked()
+        {
+            GameManager.Pause = false;
+            GameManager.End("Exit");
+        }
         #endregion callback
 
         #region MonoBehaviour
@@ -101,6 +116,8 @@ namespace Weltavex
         private void Start()
         {
             resumeBtn.onClick.AddListener(ResumeClicked);
+            pauseBtn.onClick.AddListener(PauseClicked);
+            endBtn.onClick.AddListener(EndClicked);
             WDragRecognizer<WDragData>.Register(DragTwoCB, 2, false);
         }
         #endregion MonoBehaviour
