@@ -263,9 +263,9 @@ namespace Host
             z.hintBg = UI("HintBg", w, 0, 76, 800, 200);
             Label("Text", z.hintBg, I2.Loc.ScriptLocalizationHelper.Zen.ZenHint ?? "");
             z.startBtn = Btn("Start", w, null, 0, -300, 300, 120);
-            z.startBtn.gameObject.AddComponent<CanvasGroup>();
+            // Active but faded out until the widget unlocks it, so its Start finds the Animator.
+            z.startBtn.gameObject.AddComponent<CanvasGroup>().alpha = 0;
             Obj("Anim", z.startBtn.transform, typeof(Animator));
-            z.startBtn.gameObject.SetActive(false);
             z.buyHintText = Label("BuyHint", w, I2.Loc.ScriptLocalizationHelper.Zen.BuyHint ?? "", 0, -150);
             z.discountText = Label("Discount", w, "", 0, -190);
             z.collisionButton = Btn("Collision", w, null, -800, 400, 80, 80);
