@@ -172,17 +172,6 @@ namespace DG.Tweening
             }
         }
 
-        /// <summary>Kills every tween (e.g. when the host resets the engine between tests).</summary>
-        public static int KillAll(bool complete = false) {
-            int n = 0;
-            foreach (Tween t in _Tweens.ToArray()) {
-                if (!t.active) continue;
-                t.Kill(complete);
-                n++;
-            }
-            return n;
-        }
-
         public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration) {
             return Make(getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t, null);
         }
