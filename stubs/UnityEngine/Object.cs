@@ -128,7 +128,7 @@ namespace UnityEngine
                 return true;
             }
             bool system = t.Namespace != null && t.Namespace.StartsWith("System");
-            if (system || (!stub && !t.IsSerializable) || depth > 7) return stub && system;
+            if (system || (!stub && !t.IsDefined(typeof(SerializableAttribute), false)) || depth > 7) return stub && system;
             object copy;
             try { copy = Activator.CreateInstance(t, true); }
             catch (MissingMethodException) { copy = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t); }
