@@ -255,18 +255,19 @@ namespace Host
             shield.onClick.AddListener(ui.ZenShieldClicked);
             z.buyMask = Mask("BuyMask", w, -200, -250);
             z.videoMask = Mask("VideoMask", w, 200, -250);
-            // The scene shows the WeChat and Alipay buttons until the widget first closes them.
-            z.WXMask = Mask("WXMask", w, -200, -380, "WeChat Pay");
-            z.ZFBMask = Mask("ZFBMask", w, 200, -380, "Alipay");
+            // The WeChat and Alipay buttons and the buy hint sit in the buy mask, so they show only
+            // while Zen is locked; the widget closes the two buttons for good on its first close.
+            z.WXMask = Mask("WXMask", z.buyMask, 0, -130, "WeChat Pay");
+            z.ZFBMask = Mask("ZFBMask", z.buyMask, 400, -130, "Alipay");
             z.pointParent = UI("Points", w, 0, 100, 400, 400);
             z.hintButton = Btn("HintButton", w, null, 800, 400, 80, 80);
             z.hintBg = UI("HintBg", w, 0, 76, 800, 200);
-            Label("Text", z.hintBg, I2.Loc.ScriptLocalizationHelper.Zen.ZenHint ?? "");
+            Label("Text", z.hintBg, "");
             z.startBtn = Btn("Start", w, null, 0, -300, 300, 120);
             // Active but faded out until the widget unlocks it, so its Start finds the Animator.
             z.startBtn.gameObject.AddComponent<CanvasGroup>().alpha = 0;
             Obj("Anim", z.startBtn.transform, typeof(Animator));
-            z.buyHintText = Label("BuyHint", w, I2.Loc.ScriptLocalizationHelper.Zen.BuyHint ?? "", 0, -150);
+            z.buyHintText = Label("BuyHint", z.buyMask, "", 200, 100);
             z.discountText = Label("Discount", w, "", 0, -190);
             z.collisionButton = Btn("Collision", w, null, -800, 400, 80, 80);
             return shield.GetComponent<Image>();

@@ -21,8 +21,8 @@ public enum ThemeEnum{
 	Void,
 	Tunnel,
 	DeepSea,
-	Immersion,
 	Watch,
+	Immersion,
 	/// <summary>
 	/// Null and EX are pinned to 7 and 8, so ++ and -- on the theme only make sense between Void,
 	/// Tunnel and DeepSea.

@@ -14,10 +14,21 @@ namespace Weltavex
             High
         }
 
+        private static Action<QualityEnum> _QualityChangeEvent;
+
         /// <summary>
-        /// Raised with the new quality whenever it changes.
+        /// Raised with the new quality whenever it changes; a new listener is first called once
+        /// with the stored quality.
         /// </summary>
-        public static event Action<QualityEnum> QualityChangeEvent;
+        public static event Action<QualityEnum> QualityChangeEvent
+        {
+            add
+            {
+                _QualityChangeEvent += value;
+                value(Quality);
+            }
+            remove { _QualityChangeEvent -= value; }
+        }
 
         public static QualityEnum Quality
         {
@@ -27,7 +38,7 @@ namespace Weltavex
                 if (value != Quality)
                 {
                     PlayerPrefs.SetInt("Quality", (int)value);
-                    if (QualityChangeEvent != null) QualityChangeEvent(value);
+                    if (_QualityChangeEvent != null) _QualityChangeEvent(value);
                 }
             }
         }

@@ -360,6 +360,8 @@ namespace Weltavex
 
         private void RefreshHintText()
         {
+            hintBg.GetComponentInChildren<Text>().text = ScriptLocalizationHelper.Zen.ZenHint;
+            buyHintText.text = ScriptLocalizationHelper.Zen.BuyHint;
         }
 
         private void StartBtnClicked()

@@ -117,6 +117,22 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void StoredLowQualityTurnsTheCameraEffectsOffAtLaunch()
+        {
+            PlayerPrefs.SetInt("Quality", (int)KQuality.QualityEnum.Low);
+            var cam = new GameObject("Main Camera", typeof(Camera), typeof(FxPro), typeof(BlurBehind));
+            cam.tag = "MainCamera";
+            Engine.BeginLoad();
+            new GameObject("RenderManager").AddComponent<RenderManager>().colorDefineArr = new RenderManager.ColorDefine[0];
+            Engine.EndLoad();
+            Assert.False(cam.GetComponent<FxPro>().enabled);
+            Assert.False(cam.GetComponent<BlurBehind>().enabled);
+            KQuality.Quality = KQuality.QualityEnum.High;
+            Assert.True(cam.GetComponent<FxPro>().enabled);
+            Assert.True(cam.GetComponent<BlurBehind>().enabled);
+        }
+
         /// <summary>
         /// An InputManager as the scene has it, told that a round starts.
         /// </summary>

@@ -1,5 +1,7 @@
 // The start issue's jobs on the menus: one run of the host each, as a player taps through them.
+using System;
 using System.Globalization;
+using System.Linq;
 using Xunit;
 
 namespace Tests
@@ -35,6 +37,15 @@ namespace Tests
             Assert.Contains("text Canvas/BookWidget/Book/BookBG/Text/Summary: Узкий путь", s[3]);
             Assert.Contains("text Canvas/BookWidget/Video/Text: Сегодня видео больше нет", s[3]);
             Assert.Equal("2", g.Stored("PieceVideoTime"));
+
+            // Arabic: the two pages, split at the tenth line break, hold every letter of read mode.
+            var ar = new HostRun(HostRun.Played, "I2 Language", "ar", "1000_IsUnlocked", 1);
+            ar.Run("click Canvas/MainWidget/Book/Button; wait 2; doubletap 960 540; wait 1; screen");
+            string[] page = ar.Screens()[0].Split('\n');
+            Func<string, string> text = path => page.Single(l => l.StartsWith("text " + path + ": ")).Substring(path.Length + 7);
+            Func<string, string> letters = t => new string(t.Replace("\\n", "").Where(char.IsLetter).OrderBy(c => c).ToArray());
+            const string book = "Canvas/BookWidget/Book/BookBG/Text/";
+            Assert.Equal(letters(text("Canvas/BookWidget/ReadMode/Content")), letters(text(book + "Content1") + text(book + "Content2")));
         }
 
         [Fact]
@@ -42,7 +53,7 @@ namespace Tests
         {
             var g = new HostRun(HostRun.Played);
             g.Run("click Canvas/MainWidget/Zen/Button; wait 1; screen; click Canvas/ZenWidget/BuyMask/Button; wait 1;"
-                + "click Canvas/ZenWidget/WXMask/Button; wait 10; click Canvas/ZenWidget/ZFBMask/Button; wait 10;"
+                + "click Canvas/ZenWidget/BuyMask/WXMask/Button; wait 10; click Canvas/ZenWidget/BuyMask/ZFBMask/Button; wait 10;"
                 + "click Canvas/ZenWidget/VideoMask/Button; wait 2; fingers 1080 1080; wait 6; screen; click Canvas/GameWidget/Pause; click Canvas/GameWidget/PausePanel/End; wait 1");
             string[] s = g.Screens();
             Assert.Contains("text Canvas/ZenWidget/VideoMask/Button/Text: Watch a video to fly", s[0]);
@@ -65,7 +76,8 @@ namespace Tests
             string[] s = g.Screens();
             Assert.Contains("widget zen", s[0]);
             Assert.Contains("button Canvas/ZenWidget/Start", s[0]);
-            Assert.DoesNotContain("BuyMask", s[0]);
+            foreach (string locked in new[] { "BuyMask", "WXMask", "ZFBMask", "BuyHint" })
+                Assert.DoesNotContain(locked, s[0]);
             Assert.Contains("status Gaming, game Zen", s[1]);
             Assert.DoesNotContain("[pay]", g.Output);
             Assert.Equal("1", g.Stored("ZenUnlockFlag"));
@@ -76,12 +88,15 @@ namespace Tests
         {
             var g = new HostRun(HostRun.Played);
             g.Run("click Canvas/MainWidget/Settings/Button; wait 1; toggle Canvas/SettingWidget/Languages/SimplifiedChinese on;"
-                + "toggle Canvas/SettingWidget/Quality/Performance on; click Canvas/SettingWidget/Shield; wait 1; screen; click Canvas/MainWidget/Settings/Button; wait 1; screen");
+                + "toggle Canvas/SettingWidget/Quality/Performance on; click Canvas/SettingWidget/Shield; wait 1; screen; click Canvas/MainWidget/Settings/Button; wait 1; screen;"
+                + "click Canvas/SettingWidget/Shield; wait 1; click Canvas/MainWidget/Zen/Button; wait 1; screen");
             string[] s = g.Screens();
             Assert.Matches(@"Canvas/Voyage: [\d.]+公里", s[0]);
             Assert.Contains("toggle Canvas/SettingWidget/Languages/SimplifiedChinese on", s[1]);
             Assert.Contains("toggle Canvas/SettingWidget/Quality/Performance on", s[1]);
             Assert.Contains("text Canvas/SettingWidget/Version: v1.1.0", s[1]);
+            Assert.Contains("text Canvas/ZenWidget/HintBg/Text: 自由飞行，墙壁不会阻挡你", s[2]);
+            Assert.Contains("text Canvas/ZenWidget/BuyMask/BuyHint: 永久解锁禅模式", s[2]);
             Assert.Equal("zh-CN", g.Stored("I2 Language"));
             Assert.Equal("0", g.Stored("Quality"));
         }

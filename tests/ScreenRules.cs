@@ -1,5 +1,6 @@
 // The rules behind the menus, shown through the host.
 using System;
+using System.Linq;
 using Xunit;
 
 namespace Tests
@@ -15,6 +16,11 @@ namespace Tests
             string[] s = g.Screens();
             Assert.Contains("theme Void, widget setting", s[0]);
             Assert.Contains("theme DeepSea, widget main", s[1]); // back from the first: the last theme reached
+
+            // Every piece stored: the swipes go round the three themes, never into Immersion.
+            var all = new HostRun(HostRun.Played, HostRun.Pieces(false, "1000", "1001", "1002", "1100", "1101", "1102", "1200", "1201", "1202", "1210", "1220"));
+            all.Run(string.Join(";", Enumerable.Repeat("swipe left; wait 1; screen", 6)));
+            Assert.Equal(new[] { "Tunnel", "DeepSea", "Void", "Tunnel", "DeepSea", "Void" }, all.Screens().Select(t => t.Split("theme ")[1].Split(',')[0]));
         }
 
         [Fact]

@@ -51,7 +51,8 @@ namespace I2.Loc
                 string w = word;
                 if (curr.Length > 0 && curr.Length + 1 + w.Length > max)
                 {
-                    lines.Add(curr.ToString());
+                    // The space at the wrap stays at the line's end: reversed, a break is "\n ".
+                    lines.Add(curr.Append(' ').ToString());
                     curr.Clear();
                 }
                 // A word longer than a line is cut into line-sized pieces.
