@@ -73,7 +73,7 @@ namespace Weltavex
             if (_dot > 0.5f)
             {
                 int length = _TMPRO.text.Length;
-                Vector3 pos = new Vector3(-1.5f, 0, 0);
+                Vector3 pos = new Vector3(1.5f, 0, 0);
                 if (_instance == null)
                 {
                     _instance = KPool.Spawn<ParticleSystem>(particle, pos, Quaternion.identity, transform);

@@ -36,9 +36,9 @@ public class FollowCamera : MonoBehaviour {
 			transform.parent = PlaneController.Instance.transform;
 			transform.localPosition = new Vector3(0f,0f,CameraZ);
 			transform.localEulerAngles = new Vector3(0f,0f,CameraRotZ);
-			transform.DOLocalMoveZ(0f,1.5f);
-			// SetUpdate(true) lets the rotation run on unscaled time, so it still finishes if the
-			// time scale is zero.
+			transform.DOLocalMoveZ(0f,1.5f).SetUpdate(true);
+			// SetUpdate(true) lets the move and the rotation run on unscaled time, so they still
+			// finish if the time scale is zero.
 			transform.DOLocalRotate(Vector3.zero,1.5f).SetUpdate(true);
 			Shake(shakeStrength);
 			break;

@@ -325,8 +325,9 @@ public static void Idle(){
 		}
 		Score = 0;
 
-		// Restores the time scale in case the round ended while paused.
+		// Restores the time scale and clears the pause in case the round ended while paused.
 		Time.timeScale = 1;
+		_Pause = false;
 
 
 	}

@@ -140,14 +140,14 @@ namespace Weltavex {
 			var gpa = GooglePlayManager.Instance.GetAchievement(googleAchievementId);
 			if (gpa != null && gpa.State != GPAchievementState.STATE_UNLOCKED) {
 				if (gpa.State == GPAchievementState.STATE_HIDDEN)
-					GooglePlayManager.Instance.UnlockAchievementById(googleAchievementId);
+					GooglePlayManager.Instance.RevealAchievementById(googleAchievementId);
 				if (gpa.Type == GPAchievementType.TYPE_INCREMENTAL) {
 					int stepDelta = currStep - gpa.CurrentSteps;
 					if (stepDelta > 0)
 						GooglePlayManager.Instance.IncrementAchievementById(googleAchievementId, stepDelta);
 				}
 				else
-					GooglePlayManager.Instance.RevealAchievementById(googleAchievementId);
+					GooglePlayManager.Instance.UnlockAchievementById(googleAchievementId);
 			}
 		}
 
@@ -187,11 +187,11 @@ namespace Weltavex {
 		}
 
 		public static int GetVersionCode() {
-			AndroidJavaClass curUnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-			AndroidJavaObject robongActivity = curUnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-			AndroidJavaObject pm = robongActivity.Call<AndroidJavaObject>("getPackageManager");
+			using AndroidJavaClass curUnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+			using AndroidJavaObject robongActivity = curUnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+			using AndroidJavaObject pm = robongActivity.Call<AndroidJavaObject>("getPackageManager");
 			string packageName = robongActivity.Call<string>("getPackageName");
-			AndroidJavaObject pi = pm.Call<AndroidJavaObject>("getPackageInfo", packageName, 0);
+			using AndroidJavaObject pi = pm.Call<AndroidJavaObject>("getPackageInfo", packageName, 0);
 
 			return pi.Get<int>("versionCode");
 		}
@@ -199,7 +199,7 @@ namespace Weltavex {
 		public static string InternalGetPersistentDataPath() {
 			string retStr = string.Empty;
 			try {
-				var envClass = AndroidJNI.FindClass("android.os.Environment");
+				var envClass = AndroidJNI.FindClass("android/os/Environment");
 				var getMethodID = AndroidJNIHelper.GetMethodID(envClass, "getExternalStorageDirectory", "()Ljava/io/File;", true);
 				var externalFile = AndroidJNI.CallStaticObjectMethod(envClass, getMethodID, new jvalue[] { });
 
@@ -244,6 +244,7 @@ namespace Weltavex {
 		}
 
 		public static void LoadAchievements() {
+			GooglePlayManager.ActionAchievementsLoaded -= OnAchievementsLoaded;
 			GooglePlayManager.ActionAchievementsLoaded += OnAchievementsLoaded;
 			GooglePlayManager.Instance.LoadAchievements();
 		}

@@ -181,9 +181,12 @@ namespace Weltavex
 
         private void ImmersionBtnClicked()
         {
-            UIManager.CurrWidget = UIManager.WidgetEnum.immersion;
-            ImmersionWidget.Instance.Open();
-            Close();
+            if (GameManager.CurrStatus == GameManager.GameStatusEnum.Idle)
+            {
+                UIManager.CurrWidget = UIManager.WidgetEnum.immersion;
+                ImmersionWidget.Instance.Open();
+                Close();
+            }
         }
 
         private void PostcardBtnClicked()

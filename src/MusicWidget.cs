@@ -236,9 +236,10 @@ namespace Weltavex
 		void MusicBtnClicked(MusicItem item)
 		{
 			// One shared flag tracks playback. A second press on any track stops playback and
-			// resets only the item pressed, while the spinning item keeps rotating.
+			// resets the item that was playing.
 			if (this._playFlag)
 			{
+				item = this._playMusicItem;
 				AudioManager.StopMusicInUI();
 				item.normalIcon.DOFade(1, 1);
 				item.playIcon.DOFade(0, 1);

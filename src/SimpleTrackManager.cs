@@ -71,6 +71,7 @@ namespace Weltavex
         private void Init()
         {
             KTransform.DestroyChildren(transform);
+            _playFlag = false;
             _sourceArr = new AudioSource[_TrackArr.Length];
             for (int i = 0; i < _TrackArr.Length; i++)
             {

@@ -227,6 +227,7 @@ namespace Weltavex {
             // Maps the position in the selectable list back to an index in skinArr.
             _currSelectableSkin = skinArr[_selectableSkinArr[_currSelectableSkinIndex]];
             string str = null;
+            _buttonLabel.color = Color.white;
             if (_currSelectableSkin.unlockFlag) {
                 str = I2.Loc.ScriptLocalizationHelper.Drive;
             } else if (_currSelectableSkin.channel == "IQIYI") {

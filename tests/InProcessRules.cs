@@ -117,6 +117,22 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// A hidden achievement is revealed and takes its steps; a standard one is unlocked.
+        /// </summary>
+        [Fact]
+        public void CompletingAnAchievementRevealsAHiddenOneAndUnlocksAStandardOne()
+        {
+            var steps = new GPAchievement("ACHIEVEMENT_ID_VOID", "Void", GPAchievementType.TYPE_INCREMENTAL, 3);
+            var standard = new GPAchievement("ACHIEVEMENT_ID_CURTAIN", "Curtain", GPAchievementType.TYPE_STANDARD, 0, GPAchievementState.STATE_REVEALED);
+            GooglePlayManager.Instance.Achievements.AddRange(new[] { steps, standard });
+            KPlatformNew.CompleteAchievement(KPlatformNew.AchievementEnum.Void, 1);
+            Assert.Equal(GPAchievementState.STATE_REVEALED, steps.State);
+            Assert.Equal(1, steps.CurrentSteps);
+            KPlatformNew.CompleteAchievement(KPlatformNew.AchievementEnum.Curtain);
+            Assert.Equal(GPAchievementState.STATE_UNLOCKED, standard.State);
+        }
+
         [Fact]
         public void StoredLowQualityTurnsTheCameraEffectsOffAtLaunch()
         {
