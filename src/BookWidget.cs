@@ -410,7 +410,7 @@ namespace Weltavex
         /// </summary>
         private void ChangeTheme()
         {
-            DataRrefresh();
+            DataRefresh();
             _lastPieceIndex = -1;
             BookmarkRefresh();
             if (_lastTheme != GameManager.ThemeEnum.Null)
@@ -448,7 +448,7 @@ namespace Weltavex
             }
         }
 
-        private void DataRrefresh()
+        private void DataRefresh()
         {
             // With no unread fragment, the last unlocked page is opened. This assumes unlocked
             // fragments come first in the theme list.
@@ -709,7 +709,7 @@ namespace Weltavex
                     // place; otherwise it switches to that fragment's theme.
                     if (pieceData.TitleKey == (int)_theme)
                     {
-                        DataRrefresh();
+                        DataRefresh();
                         PointRefresh();
                         AudioManager.PlayPageTurn();
                         BookRefresh();

@@ -104,7 +104,7 @@ namespace Weltavex {
 			}
 		}
 
-		public static bool Obb_Download_FLag = false;
+		public static bool ObbDownloadFlag = false;
 
 		#endregion
 
@@ -155,10 +155,10 @@ namespace Weltavex {
 			string retStr = string.Empty;
 			try {
 				using (AndroidJavaClass curUnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
-					using (AndroidJavaObject robongActivity = curUnityPlayer.GetStatic<AndroidJavaObject>("currentActivity")) {
+					using (AndroidJavaObject currActivity = curUnityPlayer.GetStatic<AndroidJavaObject>("currentActivity")) {
 						System.IntPtr jcClass = AndroidJNI.FindClass("android/content/ContextWrapper");
 						System.IntPtr jmMethod = AndroidJNIHelper.GetMethodID(jcClass, "getClassName", "()Ljava/lang/String;");
-						retStr = AndroidJNI.CallStringMethod(robongActivity.GetRawObject(), jmMethod, new jvalue[] { });
+						retStr = AndroidJNI.CallStringMethod(currActivity.GetRawObject(), jmMethod, new jvalue[] { });
 						Debug.LogError("GetClassName: " + retStr);
 					}
 				}
@@ -173,10 +173,10 @@ namespace Weltavex {
 			string retStr = string.Empty;
 			try {
 				using (AndroidJavaClass curUnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
-					using (AndroidJavaObject robongActivity = curUnityPlayer.GetStatic<AndroidJavaObject>("currentActivity")) {
+					using (AndroidJavaObject currActivity = curUnityPlayer.GetStatic<AndroidJavaObject>("currentActivity")) {
 						System.IntPtr jcClass = AndroidJNI.FindClass("android/content/ContextWrapper");
 						System.IntPtr jmMethod = AndroidJNIHelper.GetMethodID(jcClass, "getPackageName", "()Ljava/lang/String;");
-						retStr = AndroidJNI.CallStringMethod(robongActivity.GetRawObject(), jmMethod, new jvalue[] { });
+						retStr = AndroidJNI.CallStringMethod(currActivity.GetRawObject(), jmMethod, new jvalue[] { });
 					}
 				}
 			}
@@ -188,9 +188,9 @@ namespace Weltavex {
 
 		public static int GetVersionCode() {
 			using AndroidJavaClass curUnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-			using AndroidJavaObject robongActivity = curUnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-			using AndroidJavaObject pm = robongActivity.Call<AndroidJavaObject>("getPackageManager");
-			string packageName = robongActivity.Call<string>("getPackageName");
+			using AndroidJavaObject currActivity = curUnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+			using AndroidJavaObject pm = currActivity.Call<AndroidJavaObject>("getPackageManager");
+			string packageName = currActivity.Call<string>("getPackageName");
 			using AndroidJavaObject pi = pm.Call<AndroidJavaObject>("getPackageInfo", packageName, 0);
 
 			return pi.Get<int>("versionCode");
@@ -495,7 +495,7 @@ namespace Weltavex {
 
 					_Downloader.FetchOBB();
 
-					Obb_Download_FLag = true;
+					ObbDownloadFlag = true;
 				}
 			}
 		}

@@ -88,7 +88,7 @@ namespace Weltavex {
         /// Black is ignored. Lights take the color with its saturation cut to 40%, while particles
         /// keep the full color.
         /// </summary>
-        private void ColorChangehandler(Color color, float duration) {
+        private void ColorChangeHandler(Color color, float duration) {
             if (color != Color.black) {
                 BurstInstance.startColor = color;
                 EndParticleInstance.startColor = color;
@@ -155,7 +155,7 @@ namespace Weltavex {
             }
         }
 
-        private void GameStausChangeHandler(GameManager.GameStatusEnum status) {
+        private void GameStatusChangeHandler(GameManager.GameStatusEnum status) {
             switch (status) {
                 case GameManager.GameStatusEnum.Idle: {
                     Reset();
@@ -196,8 +196,8 @@ namespace Weltavex {
         private void Start() {
             Instance = this;
 
-            GameManager.GameStatusChange += GameStausChangeHandler;
-            RenderManager.ColorChange += ColorChangehandler;
+            GameManager.GameStatusChange += GameStatusChangeHandler;
+            RenderManager.ColorChange += ColorChangeHandler;
 
             BurstInstance = KPool.Spawn(burst);
             EndParticleInstance = KPool.Spawn(endParticle);

@@ -240,7 +240,7 @@ namespace Weltavex
             }
         }
 
-        private void PortugueBRChecked(bool check)
+        private void PortugueseBRChecked(bool check)
         {
             if (check)
             {
@@ -328,7 +328,7 @@ namespace Weltavex
             }
         }
 
-        private void TranditionalChecked(bool check)
+        private void TraditionalChecked(bool check)
         {
             if (check)
             {
@@ -338,7 +338,7 @@ namespace Weltavex
             }
         }
 
-        private void UkrianianChecked(bool check)
+        private void UkrainianChecked(bool check)
         {
             if (check)
             {
@@ -369,10 +369,10 @@ namespace Weltavex
 
             englishToggle.onValueChanged.AddListener(EnglishChecked);
             simpleToggle.onValueChanged.AddListener(SimpleChecked);
-            traditionalToggle.onValueChanged.AddListener(TranditionalChecked);
-            portuguesBRToggle.onValueChanged.AddListener(PortugueBRChecked);
+            traditionalToggle.onValueChanged.AddListener(TraditionalChecked);
+            portuguesBRToggle.onValueChanged.AddListener(PortugueseBRChecked);
             russianToggle.onValueChanged.AddListener(RussianChecked);
-            ukrainianToggle.onValueChanged.AddListener(UkrianianChecked);
+            ukrainianToggle.onValueChanged.AddListener(UkrainianChecked);
 
             arabicToggle.onValueChanged.AddListener(ArabicChecked);
             // The Arabic label is fixed once with RTL shaping, so it reads right to left whatever

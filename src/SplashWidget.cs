@@ -48,7 +48,7 @@ namespace Weltavex
         {
             // While the download flag is set, the presence check is retried every second with no
             // limit until the data exists.
-            if (KPlatformNew.Obb_Download_FLag)
+            if (KPlatformNew.ObbDownloadFlag)
             {
                 WTimerManager.AddTimer(1, CheckObbCB, this);
             }

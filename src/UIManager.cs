@@ -70,7 +70,7 @@ namespace Weltavex
             uiMaterial.DOColor(color, "_TintColor", duration);
         }
 
-        private void GameStatuesChangeHandler(GameManager.GameStatusEnum status)
+        private void GameStatusChangeHandler(GameManager.GameStatusEnum status)
         {
             switch (status)
             {
@@ -187,7 +187,7 @@ namespace Weltavex
         private void Awake()
         {
             Instance = this;
-            GameManager.GameStatusChange += GameStatuesChangeHandler;
+            GameManager.GameStatusChange += GameStatusChangeHandler;
             KQuality.QualityChangeEvent += QualityChangeHandler;
             RenderManager.ColorChange += ColorChangeHandler;
 
