@@ -679,16 +679,16 @@ namespace Weltavex
         }
 
         /// <summary>
-        /// Code 0 is a completed view, which counts toward the daily cap and unlocks one more
-        /// fragment. Code 24680 maxes out today's count so the button turns off. Code 32 changes
-        /// nothing. Every code is still reported to analytics.
+        /// KSucceeded is a completed view, which counts toward the daily cap and unlocks one more
+        /// fragment. KUnityADMax maxes out today's count so the button turns off. KReadyState
+        /// changes nothing. Every code is still reported to analytics.
         /// </summary>
         private void VideoButtonClickedCB(int code, object obj)
         {
             AudioManager.PauseMusic(false);
             switch (code)
             {
-                case 0:
+                case ErrorCode.KSucceeded:
                     // The count restarts at 1 when the last view was on another day of month.
                     if (DateTime.Now.Day == _lastVideoDate.Day)
                     {
@@ -720,17 +720,17 @@ namespace Weltavex
                     }
                     VideoButtonRefresh();
                     break;
-                case 24680:
+                case ErrorCode.KUnityADMax:
                     _lastVideoTime = maxVideoTime;
                     _lastVideoDate = DateTime.Now;
                     PlayerPrefs.SetInt("PieceVideoTime", _lastVideoTime);
                     PlayerPrefs.SetString("PieceVideoTrick", _lastVideoDate.Ticks.ToString());
                     VideoButtonRefresh();
                     break;
-                case 32:
+                case ErrorCode.KReadyState:
                     break;
             }
-            AnalyticsManager.WatchAD("Book", code == 0);
+            AnalyticsManager.WatchAD("Book", code == ErrorCode.KSucceeded);
         }
 
         /// <summary>

@@ -116,13 +116,13 @@ namespace Weltavex
         {
             // The slider's 0-1 position maps onto saturation 0.2-0.7. Example: 0.5 gives 0.45 if
             // the mapping is linear.
-            value = value.CalValueByLimit(0, 1, 0.2f, 0.7f, true);
+            value = value.CalValueByLimit(0, 1, RenderManager.Saturation_Low, RenderManager.Saturation_High, true);
             RenderManager.SaturationLow = value;
         }
 
         private void SaturationMaxChanged(float value)
         {
-            value = value.CalValueByLimit(0, 1, 0.2f, 0.7f, true);
+            value = value.CalValueByLimit(0, 1, RenderManager.Saturation_Low, RenderManager.Saturation_High, true);
             RenderManager.SaturationHigh = value;
         }
 
@@ -143,13 +143,13 @@ namespace Weltavex
         private void ValueMinChanged(float value)
         {
             // The slider maps onto brightness 0.7-0.9, so the scene can never go darker than 0.7.
-            value = value.CalValueByLimit(0, 1, 0.7f, 0.9f, true);
+            value = value.CalValueByLimit(0, 1, RenderManager.Value_Low, RenderManager.Value_High, true);
             RenderManager.ValueLow = value;
         }
 
         private void ValueMaxChanged(float value)
         {
-            value = value.CalValueByLimit(0, 1, 0.7f, 0.9f, true);
+            value = value.CalValueByLimit(0, 1, RenderManager.Value_Low, RenderManager.Value_High, true);
             RenderManager.ValueHigh = value;
         }
 
@@ -178,14 +178,14 @@ namespace Weltavex
 
             float sMin = RenderManager.SaturationLow;
             float sMax = RenderManager.SaturationHigh;
-            sMin = sMin.CalValueByLimit(0.2f, 0.7f, 0, 1, true);
-            sMax = sMax.CalValueByLimit(0.2f, 0.7f, 0, 1, true);
+            sMin = sMin.CalValueByLimit(RenderManager.Saturation_Low, RenderManager.Saturation_High, 0, 1, true);
+            sMax = sMax.CalValueByLimit(RenderManager.Saturation_Low, RenderManager.Saturation_High, 0, 1, true);
             saturationSlider.SetValue(sMin, sMax);
 
             float vMin = RenderManager.ValueLow;
             float vMax = RenderManager.ValueHigh;
-            vMin = vMin.CalValueByLimit(0.7f, 0.9f, 0, 1, true);
-            vMax = vMax.CalValueByLimit(0.7f, 0.9f, 0, 1, true);
+            vMin = vMin.CalValueByLimit(RenderManager.Value_Low, RenderManager.Value_High, 0, 1, true);
+            vMax = vMax.CalValueByLimit(RenderManager.Value_Low, RenderManager.Value_High, 0, 1, true);
             valueSlider.SetValue(vMin, vMax);
         }
 

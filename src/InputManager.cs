@@ -172,8 +172,8 @@ namespace Weltavex
         {
             Input.gyro.enabled = true;
             Input.gyro.updateInterval = 0.033f;
-            // Defaults to Touch (1) when no choice is stored.
-            _InputType = (inputTypeEnum) PlayerPrefs.GetInt("InputType", 1);
+            // Defaults to Touch when no choice is stored.
+            _InputType = (inputTypeEnum) PlayerPrefs.GetInt("InputType", (int) inputTypeEnum.Touch);
             _SecureTouchFlag = PlayerPrefs.GetInt("SecureTouchFlag", 1) == 1;
             _YInverse = PlayerPrefs.GetInt("YInverse", 0) == 1;
             _Sensitivity = PlayerPrefs.GetFloat("Sensitivity",

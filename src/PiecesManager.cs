@@ -98,7 +98,7 @@ namespace Weltavex {
             // This walks forward from the current collect theme to the first theme that still has
             // a locked piece. It stops at EX, or once the theme index passes 8, and returns null
             // when nothing is left.
-            while ((int) _CurrCollectTheme <= 8 && _LockedPieceDic[_CurrCollectTheme] != null) {
+            while (_CurrCollectTheme <= GameManager.ThemeEnum.EX && _LockedPieceDic[_CurrCollectTheme] != null) {
                 if (_LockedPieceDic[_CurrCollectTheme].Count > 0) {
                     return _PieceDataDic[_LockedPieceDic[_CurrCollectTheme][0]];
                 }
@@ -311,7 +311,7 @@ namespace Weltavex {
             for (int i = 0; i < listPieces.Count; i++) {
                 // This relies on the data file listing pieces in theme order. The first locked
                 // piece found decides the collect theme and LastUnlockedTheme.
-                if (listPieces[i].TitleKey <= 8) {
+                if (listPieces[i].TitleKey <= (int) GameManager.ThemeEnum.EX) {
                     _PieceDataDic.Add(listPieces[i].Key, listPieces[i]);
                     GameManager.ThemeEnum theme = (GameManager.ThemeEnum) listPieces[i].TitleKey;
                     _PieceDic[theme].Add(listPieces[i].Key);
