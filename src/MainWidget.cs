@@ -134,8 +134,7 @@ namespace Weltavex
 
             // Book
             var bookScreenPos = Camera.main.WorldToScreenPoint(_bookIconImage.transform.position);
-            var bookPos = Vector3.zero;
-            RectTransformUtility.ScreenPointToWorldPointInRectangle(_bookIconImage.rectTransform, bookScreenPos, Camera.main, out bookPos);
+            RectTransformUtility.ScreenPointToWorldPointInRectangle(_bookIconImage.rectTransform, bookScreenPos, Camera.main, out Vector3 bookPos);
             bookModel.position = bookPos;
             bookModel.localScale = Vector3.one * .8f * UIManager.ObjectOnUIScale;
         }
@@ -244,7 +243,7 @@ namespace Weltavex
 
             if (_guideFlag)
             {
-                guideBtn.gameObject.SetActive(false);
+                guideBtn.SetActive(false);
                 _guideFlag = false;
                 PlayerPrefs.SetInt("MainGuideFlag", 1);
             }

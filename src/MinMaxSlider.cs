@@ -96,7 +96,6 @@ namespace Weltavex
 		/// </summary>
 		private void OnMinChanged(PointerEventData data)
 		{
-			this._minV2 = Vector2.zero;
 			if (RectTransformUtility.ScreenPointToLocalPointInRectangle(this._rectTrans, data.position, data.enterEventCamera, out this._minV2))
 			{
 				// Update Min
@@ -128,7 +127,6 @@ namespace Weltavex
 		/// </summary>
 		private void OnMaxChanged(PointerEventData data)
 		{
-			this._maxV2 = Vector2.zero;
 			if (RectTransformUtility.ScreenPointToLocalPointInRectangle(this._rectTrans, data.position, data.enterEventCamera, out this._maxV2))
 			{
 				// Update Max

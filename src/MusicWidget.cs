@@ -290,7 +290,7 @@ namespace Weltavex
 						count++;
 					}
 				}
-				right = count > 1 ? true : false;
+				right = count > 1;
 			}
 
 			if (right)

@@ -226,7 +226,7 @@ namespace Weltavex
         /// Themes that have a background, are unlocked, and sort below Watch. They are kept in
         /// backgroundArr order. Next/Prev depend on that order matching enum order.
         /// </summary>
-        private static System.Collections.Generic.List<GameManager.ThemeEnum> GetAvailableTheme() {
+        private static List<GameManager.ThemeEnum> GetAvailableTheme() {
             List<GameManager.ThemeEnum> certainTheme = new List<GameManager.ThemeEnum>();
             for (int i = 0; i < Instance.backgroundArr.Length; i++) {
                 if (Instance.backgroundArr[i].theme <= PiecesManager.LastUnlockedTheme && Instance.backgroundArr[i].theme < GameManager.ThemeEnum.Watch) {
@@ -357,10 +357,9 @@ namespace Weltavex
 
         public static void RechangeColor()
         {
-            Color color = Color.clear;
             // _ColorSeed is still the previous seed while GetNewColor runs, which lets it avoid
             // repeating that seed.
-            GetNewColor(out color, out _ColorSeed);
+            GetNewColor(out Color color, out _ColorSeed);
             RechangeColor(color, _ColorSeed);
         }
         public static void RechangeColor(Color color, int seed)

@@ -138,7 +138,7 @@ namespace Weltavex
         /// </summary>
         private void ScalerAdjust()
         {
-            float ratio = (float) Screen.height / (float) Screen.width;
+            float ratio = (float) Screen.height / Screen.width;
             RatioRatio = 0.5633803f / ratio;
 
             if (ratio < 0.563f)

@@ -116,8 +116,8 @@ namespace Weltavex
 
     /// <summary>
     /// Follows up to fingerCount fingers from this frame's touches. A gesture runs from the first
-    /// finger down until every finger is up again. Register's uiBlock is the original library's
-    /// switch for touches over the UI; this host does no UI raycasting, so every touch counts.
+    /// finger down until every finger is up again. Register's uiBlock is the switch for touches
+    /// over the UI; touches are not raycast against the UI here, so every touch counts.
     /// </summary>
     public abstract class WRecognizer
     {
